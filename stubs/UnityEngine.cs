@@ -336,9 +336,9 @@ namespace UnityEngine {
 		public static void SetFloat(string key, float value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
 	}
 
+	/// <summary>The files that stand in for the service take no form, so its fields are not kept.</summary>
 	public class WWWForm {
-		public readonly Dictionary<string, string> fields = new Dictionary<string, string>();
-		public void AddField(string fieldName, string value) { fields[fieldName] = value; }
+		public void AddField(string fieldName, string value) { }
 	}
 
 	/// <summary>Done as soon as it is made; the web service's stand-in is files, so a file: URL is read from disk.</summary>

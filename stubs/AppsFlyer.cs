@@ -6,7 +6,6 @@ using UnityEngine;
 public static class AppsFlyer {
 	/// <summary>Stand-in only: the install's conversion data, an organic install unless a test sets other data.</summary>
 	public static string conversionData = "{\"af_status\":\"Organic\"}";
-	private static string validateInAppTarget;
 
 	public static void init(string devKey) { Debug.Log("AppsFlyer.init " + devKey); }
 	public static void setIsDebug(bool shouldEnable) { Debug.Log("AppsFlyer.setIsDebug " + shouldEnable); }
@@ -21,10 +20,8 @@ public static class AppsFlyer {
 		Debug.Log("AppsFlyer.trackRichEvent " + eventName + " " + string.Join(", ", values));
 	}
 
-	/// <summary>No purchases here: only the target is recorded.</summary>
-	public static void createValidateInAppListener(string aObject, string callbackMethod, string callbackFailedMethod) {
-		validateInAppTarget = aObject;
-	}
+	/// <summary>No purchases here, so nothing is ever validated.</summary>
+	public static void createValidateInAppListener(string aObject, string callbackMethod, string callbackFailedMethod) { Debug.Log("AppsFlyer.createValidateInAppListener " + aObject); }
 
 	/// <summary>Delivers the conversion data to the named object's method.</summary>
 	public static void loadConversionData(string callbackObject, string callbackMethod, string callbackFailedMethod) {

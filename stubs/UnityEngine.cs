@@ -314,8 +314,10 @@ namespace UnityEngine {
 					loadedFrom = FilePath;
 					prefs = new Dictionary<string, string>();
 					if (File.Exists(FilePath))
-						foreach (string line in File.ReadAllLines(FilePath))
-							prefs[line.Split('\t')[0]] = line.Split('\t')[1];
+						foreach (string line in File.ReadAllLines(FilePath)) {
+							string[] pair = line.Split('\t');
+							prefs[pair[0]] = pair[1];
+						}
 				}
 				return prefs;
 			}

@@ -150,11 +150,11 @@ public class AnswerBoard : MonoBehaviour {
 				row++;
 				current = 0;
 			}
-			// The +1 reserves the separating space.
+			// The +1 reserves the separating space, which is left out where the word ends the row.
 			current += words [w].Length + 1;
 
 			displayAnswer += words [w];
-			if ((w < (stringLength - 1)) && (words [w].Length < columnsPerRow [row])) {
+			if ((w < (stringLength - 1)) && (current <= columnsPerRow [row])) {
 				displayAnswer += " ";
 			}
 		}

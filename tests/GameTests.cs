@@ -289,6 +289,8 @@ public class GameTests : IDisposable {
 
 		scene.answerBoard.columnsPerRow = new int[] { 5, 5 };
 		Assert.Equal ("AB   CDEF", scene.answerBoard.SetAnswer ("AB CDEF"));
+		// A word that ends a row takes no space into the next.
+		Assert.Equal ("AB CDEF", scene.answerBoard.SetAnswer ("AB CD EF"));
 	}
 
 	[Fact]

@@ -79,6 +79,11 @@ public class DataLoader : MonoBehaviour {
 
 		yield return webRequest;
 
+		if (!string.IsNullOrEmpty (webRequest.error) || string.IsNullOrEmpty (webRequest.text)) {
+			ServiceNotAvailable ();
+			yield break;
+		}
+
 		string JSONString = webRequest.text;
 
 		SetDataVersionFromJSON (JSONString);
@@ -116,6 +121,11 @@ public class DataLoader : MonoBehaviour {
 
 		yield return webRequest;
 
+		if (!string.IsNullOrEmpty (webRequest.error) || string.IsNullOrEmpty (webRequest.text)) {
+			ServiceNotAvailable ();
+			yield break;
+		}
+
 		string JSONString = webRequest.text;
 
 		SetDataVersionFromJSON (JSONString);
@@ -146,6 +156,11 @@ public class DataLoader : MonoBehaviour {
 		WWW webRequest = new WWW (serviceURL, form);
 
 		yield return webRequest;
+
+		if (!string.IsNullOrEmpty (webRequest.error) || string.IsNullOrEmpty (webRequest.text)) {
+			ServiceNotAvailable ();
+			yield break;
+		}
 
 		string JSONString = webRequest.text;
 
@@ -282,6 +297,19 @@ public class DataLoader : MonoBehaviour {
 		for (int i = 0; i < count; i++) {
 			string[] qnaPair = {qnaArray [i] ["question"], qnaArray [i] ["answer"]};
 			questionAnswerSet.Add (qnaPair);
+		}
+	}
+
+	/// <summary>
+	/// A request failed or came back empty, so nothing is cached or stored. As with no network,
+	/// the cache is loaded if there is one, else only the no-internet screen is shown.
+	/// </summary>
+	private void ServiceNotAvailable() {
+		if (LocalDataAvailable ()) {
+			LoadLocalData ();
+		} else {
+			loadingScreen.SetActive (false);
+			noInternetScreen.SetActive (true);
 		}
 	}
 

@@ -343,10 +343,21 @@ namespace UnityEngine {
 		public void AddField(string fieldName, string value) { }
 	}
 
-	/// <summary>Done as soon as it is made; the web service's stand-in is files, so a file: URL is read from disk.</summary>
+	/// <summary>
+	/// Done as soon as it is made; the web service's stand-in is files, so a file: URL is read from
+	/// disk, and a file that can't be read is the request's error, with an empty text.
+	/// </summary>
 	public class WWW {
-		public readonly string text;
-		public WWW(string url, WWWForm form) { text = File.ReadAllText(new Uri(url).LocalPath); }
+		public readonly string text = string.Empty;
+		public readonly string error;
+
+		public WWW(string url, WWWForm form) {
+			try {
+				text = File.ReadAllText(new Uri(url).LocalPath);
+			} catch (IOException e) {
+				error = e.Message;
+			}
+		}
 	}
 }
 

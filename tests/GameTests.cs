@@ -48,17 +48,31 @@ public class GameTests : IDisposable {
 		return Run ("spin", "key R", "call GameData.ShowFullKeyboard", "key P", "key A", "key I", "key S");
 	}
 
-	/// <summary>A copy of the service with a higher version, whose first question is new.</summary>
-	private string NewerService () {
+	/// <summary>A copy of the service with a higher version, whose first question is new, or with an empty answer to the questions request.</summary>
+	private string NewerService (bool answersQuestions = true) {
 		string folder = Directory.CreateDirectory (Path.Combine (dataFolder, "newer")).FullName;
 		File.WriteAllText (Path.Combine (folder, "version.json"), "{\"data\":{\"version_details\":[{\"version_major\":2,\"version_minor\":0.1}]}}");
-		File.WriteAllText (Path.Combine (folder, "questions.json"), "{\"data\":{\"qna\":[{\"question\":\"The capital city of Italy\",\"answer\":\"ROME\"}]}}");
+		File.WriteAllText (Path.Combine (folder, "questions.json"), answersQuestions ? "{\"data\":{\"qna\":[{\"question\":\"The capital city of Italy\",\"answer\":\"ROME\"}]}}" : string.Empty);
 		return folder;
+	}
+
+	/// <summary>A service whose requests all fail.</summary>
+	private string DownService () {
+		return Directory.CreateDirectory (Path.Combine (dataFolder, "down")).FullName;
 	}
 
 	#region Jobs
 	[Fact]
 	public void FirstRunOnline_FetchesCachesAndAsks () {
+		// A failed version or questions request caches nothing and shows the no-internet screen.
+		foreach (string failing in new[] { DownService (), NewerService (false) }) {
+			Start (serviceFolder: failing);
+			Assert.True (Shown ("NoInternetScreen"));
+			Assert.False (Shown ("LoadingScreen"));
+			Assert.False (File.Exists (Path.Combine (dataFolder, "questions.json")));
+			Assert.False (PlayerPrefs.HasKey ("DataVersionMajor"));
+		}
+
 		Start ();
 		Assert.True (File.Exists (Path.Combine (dataFolder, "questions.json")));
 		Assert.Equal (1, PlayerPrefs.GetInt ("DataVersionMajor"));
@@ -74,6 +88,14 @@ public class GameTests : IDisposable {
 		Start ();
 		Assert.Contains ("Latest Version", output.ToString ());
 		Assert.Equal ("The capital city of France", scene.gameData.questionLabel.text);
+
+		// A failed version request, or a failed download on Update, loads the cache and keeps its version.
+		Start (serviceFolder: DownService ());
+		Assert.Equal ("The capital city of France", scene.gameData.questionLabel.text);
+		Start (serviceFolder: NewerService (false));
+		Run ("call DataLoader.GetDataFromWebService");
+		Assert.Equal ("The capital city of France", scene.gameData.questionLabel.text);
+		Assert.Equal (1, PlayerPrefs.GetInt ("DataVersionMajor"));
 
 		Start (serviceFolder: NewerService ());
 		Assert.True (Shown ("UpdatePrompt"));

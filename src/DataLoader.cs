@@ -263,7 +263,7 @@ public class DataLoader : MonoBehaviour {
 		questionAnswerSet = new List<string[]> ();
 
 		try {
-			StreamReader streamReader = new StreamReader(Application.persistentDataPath + "/" + fileName + ".json", Encoding.Default);
+			StreamReader streamReader = new StreamReader(Application.persistentDataPath + "/" + fileName + ".json", Encoding.UTF8);
 			using (streamReader) { 
 				// Read the stream to a string.
 				string jsonString = streamReader.ReadToEnd();

@@ -74,7 +74,7 @@ public class KeyboardGenerator : MonoBehaviour
 				posX = keyMargin;
 			}
 
-			GameObject keyObject = (GameObject) Instantiate(singleKey);
+			GameObject keyObject = Instantiate(singleKey);
 			keyObject.name = alphabet[i] + " Button";
 			// The parent is set before scale and position, and scale is reset afterwards because
 			// reparenting can keep a world scale that differs from 1.

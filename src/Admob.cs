@@ -29,9 +29,7 @@ public class Admob : MonoBehaviour {
 
 	#region Admob
 	private void RequestBanner() {
-		string adUnitId = bannerAdID;
-
-		bannerView = new BannerView (adUnitId, AdSize.Banner, bannerAdPosition);
+		bannerView = new BannerView (bannerAdID, AdSize.Banner, bannerAdPosition);
 		AdRequest request = new AdRequest.Builder().Build();
 
 		bannerView.LoadAd (request);
@@ -40,9 +38,7 @@ public class Admob : MonoBehaviour {
 	}
 
 	private void RequestInterstitial() {
-		string adUnitId = interstitialAdID;
-
-		interstitial = new InterstitialAd (adUnitId);
+		interstitial = new InterstitialAd (interstitialAdID);
 		AdRequest request = new AdRequest.Builder().Build();
 
 		// These handlers only log.

@@ -69,13 +69,11 @@ public class DataLoader : MonoBehaviour {
 	}
 
 	private IEnumerator CheckVersion() {
-		string serviceURL = getVersionURL;
-
 		WWWForm form = new WWWForm();
 		form.AddField (keyName, keyValue);
 		form.AddField ("language_id", "2");
 
-		WWW webRequest = new WWW (serviceURL, form);
+		WWW webRequest = new WWW (getVersionURL, form);
 
 		yield return webRequest;
 
@@ -111,13 +109,11 @@ public class DataLoader : MonoBehaviour {
 	}
 
 	private IEnumerator GetVersionAndData() {
-		string serviceURL = getVersionURL;
-
 		WWWForm form = new WWWForm();
 		form.AddField (keyName, keyValue);
 		form.AddField ("language_id", "2");
 
-		WWW webRequest = new WWW (serviceURL, form);
+		WWW webRequest = new WWW (getVersionURL, form);
 
 		yield return webRequest;
 
@@ -147,13 +143,11 @@ public class DataLoader : MonoBehaviour {
 	private IEnumerator GetData() {
         gameData.HideUpdatePrompt();
 
-		string serviceURL = getDataURL;
-
 		WWWForm form = new WWWForm();
 		form.AddField (keyName, keyValue);
 		form.AddField ("language_id", "2");
 
-		WWW webRequest = new WWW (serviceURL, form);
+		WWW webRequest = new WWW (getDataURL, form);
 
 		yield return webRequest;
 

@@ -137,12 +137,12 @@ public class AnswerBoard : MonoBehaviour {
 
 		string[] words = answer.Split (" "[0]);
 
-		int stringLength = words.Length;
+		int wordCount = words.Length;
 		int w;
 		int row = 0;
 		int current = 0;
 
-		for (w = 0; w < stringLength; w++) {
+		for (w = 0; w < wordCount; w++) {
 			int remaining = columnsPerRow [row] - current;
 
 			if (words [w].Length > remaining) {
@@ -154,7 +154,7 @@ public class AnswerBoard : MonoBehaviour {
 			current += words [w].Length + 1;
 
 			displayAnswer += words [w];
-			if ((w < (stringLength - 1)) && (current <= columnsPerRow [row])) {
+			if ((w < (wordCount - 1)) && (current <= columnsPerRow [row])) {
 				displayAnswer += " ";
 			}
 		}

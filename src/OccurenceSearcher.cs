@@ -71,7 +71,7 @@ public class OccurenceSearcher : MonoBehaviour
 	/// </summary>
 	/// <param name="letterToSearch">Desired letter to reveal.</param>
 	/// <returns><c>true</c> if occurences of letter was found and guessed by solver,<c>false</c> otherwise.</returns>
-	public bool showOccurences(char letterToSearch, Button eventListener, KeyboardGenerator.KeyboardType keyboardType)
+	public bool showOccurences(char letterToSearch, Button pressedKey, KeyboardGenerator.KeyboardType keyboardType)
 	{
 		bool matchFound = false;
 
@@ -91,7 +91,7 @@ public class OccurenceSearcher : MonoBehaviour
 			matchFound = true;
 
 			// Set the button clicked as non-interactable
-			eventListener.interactable = false;
+			pressedKey.interactable = false;
 
 			// Reveal on answer board
 			int revealCount = revealMappedLetters(letterToSearch);

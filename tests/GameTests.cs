@@ -8,9 +8,10 @@ using Xunit;
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job, each through the scene as the start builds it and with its typed commands,
-/// then the rules that the jobs rest on. The stand-in question service's first answers are PARIS
-/// and BIG BEN; from an unturned wheel a torque of 8 stops on Money 300, then on Money 1000.
+/// One test a feature, each through the scene as the start builds it and with its typed
+/// commands, then the rules that the features rest on. The stand-in question service's first
+/// answers are PARIS and BIG BEN; from an unturned wheel a torque of 8 stops on Money 300, then on
+/// Money 1000.
 /// </summary>
 public class GameTests : IDisposable {
 	private static readonly string service = Path.Combine (AppContext.BaseDirectory, "../../../../stubs/service");
@@ -61,7 +62,7 @@ public class GameTests : IDisposable {
 		return Directory.CreateDirectory (Path.Combine (dataFolder, "down")).FullName;
 	}
 
-	#region Jobs
+	#region Features
 	[Fact]
 	public void FirstRunOnline_FetchesCachesAndAsks () {
 		// A failed version or questions request caches nothing and shows the no-internet screen.
